@@ -54,8 +54,6 @@ public class EnemyAttack : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        // Built once in Start, so changing CoolDownTime at runtime has no effect on the cooldown
-        // length.
         CoolDownWaitForSeconds = new WaitForSeconds(CoolDownTime);
         enemyMovement = GetComponent<EnemyMovement>();
         playerHealth = GetComponent<PlayerHealth>();
@@ -153,7 +151,7 @@ public class EnemyAttack : MonoBehaviour
     IEnumerator ShootCoolDown()
     {
         CanShoot = false;
-        yield return CoolDownWaitForSeconds;
+        yield return new WaitForSeconds(CoolDownTime);
         CanShoot = true;
         enemyMovement.PlayAudio(ReadyToShootClip);
     }
