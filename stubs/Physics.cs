@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Force, Acceleration }
 
     public class Rigidbody : Component
     {
@@ -16,8 +16,7 @@ namespace UnityEngine
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
-            if (mode == ForceMode.Force || mode == ForceMode.Impulse) force = force / mass;
-            velocity += mode == ForceMode.Force || mode == ForceMode.Acceleration ? force * Time.deltaTime : force;
+            velocity += (mode == ForceMode.Force ? force / mass : force) * Time.deltaTime;
         }
     }
 
@@ -62,7 +61,7 @@ namespace UnityEngine
 
     public class Collision
     {
-        public Collider collider;
+        Collider collider;
         ContactPoint contact;
 
         internal Collision(Collider other, Vector3 point)
@@ -79,8 +78,8 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        public Collider collider;
-        public float distance;
+        internal Collider collider;
+        internal float distance;
     }
 
     public struct LayerMask

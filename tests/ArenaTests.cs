@@ -182,7 +182,7 @@ public class ArenaTests
     }
 
     [Fact]
-    public void NoDamageBeforeGoAndNoLevelForASelfKillOrADeadShooter()
+    public void NoDamageBeforeGoNoLevelForADeadShooterAndTheHealIsCapped()
     {
         Load(10);
         PlayerHealth human = Human, a = Enemies[0], b = Enemies[1], c = Enemies[2];
