@@ -100,8 +100,8 @@ public class GameManager : MonoBehaviour
 
     IEnumerator EndGameLoop()
     {
-        // If everyone is removed and the list is empty, index 0 throws.
-        if (enemyManager.PlayersHealths[0].IsHuman)
+        // An empty list means the last two fell together, so the human lost too.
+        if (enemyManager.PlayersHealths.Count > 0 && enemyManager.PlayersHealths[0].IsHuman)
         {
             TheResultText.text = "You Won !";
         }

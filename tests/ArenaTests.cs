@@ -84,6 +84,18 @@ public class ArenaTests
         Assert.False(Arena.Game.NextPanal.activeSelf);
         Arena.Wait(0.1f);
         Assert.True(Arena.Game.NextPanal.activeSelf);
+
+        // The last two kill each other in the same frame: no one is left, and the human lost.
+        Go(1, true);
+        PlayerHealth human = Human, last = Enemies[0];
+        foreach (PlayerHealth enemy in Enemies.Skip(1)) enemy.TakeDamage(1000, 1000, new Vector3(), human);
+        last.TakeDamage(1000, 1000, new Vector3(), human);
+        human.TakeDamage(1000, 1000, new Vector3(), last);
+        Assert.Empty(Roster);
+        Arena.Wait(1.1f);
+        Assert.Equal("You Lost !", Arena.Game.TheResultText.text);
+        Arena.Wait(3);
+        Assert.True(Arena.Game.NextPanal.activeSelf);
     }
 
     [Fact]
