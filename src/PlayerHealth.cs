@@ -158,7 +158,7 @@ public class PlayerHealth : MonoBehaviour
     }
     private void OnCollisionEnter(Collision collision)
     {
-        if (collision.gameObject.CompareTag("Player"))
+        if (collision.gameObject.CompareTag(Tags.Player))
         {
             Rigidbody rigidbodyfOther;
             rigidbodyfOther = collision.gameObject.GetComponent<Rigidbody>();
